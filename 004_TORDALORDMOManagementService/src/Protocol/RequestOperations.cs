@@ -1,0 +1,9 @@
+namespace TORDALOR.DMOManagement.Service.Protocol;
+
+internal enum RequestOperations
+{
+    AddRecognitionJob,
+    GetConfigurationStatus,
+    SetDMOPath,
+    GetDMOSetupRegistrySettings,
+}
