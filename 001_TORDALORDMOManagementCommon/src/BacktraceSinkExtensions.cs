@@ -16,7 +16,7 @@ public static class BacktraceSinkExtensions
 {
     private static BacktraceSink? _BacktraceSink = null;
 
-    public static LoggerConfiguration Backtrace(
+    public static global::Serilog.LoggerConfiguration Backtrace(
            this LoggerSinkConfiguration loggerConfiguration,
            uint maxBacktraceDepth,
            string outputTemplate)

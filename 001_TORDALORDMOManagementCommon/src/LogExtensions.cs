@@ -20,6 +20,22 @@ public static class LogExtensions
     }
 
     /// <summary>
+    /// Logs a debug message that this method "enters" with one argument, or with the arguments saved by Args().
+    /// </summary>
+    public static void LogEnter(this ILogger logger, object? arg, [CallerMemberName] string? methodName = null)
+    {
+        (arg as SavedLogArgs ?? logger.Args(arg!)).LogEnter(methodName);
+    }
+
+    /// <summary>
+    /// Logs a debug message that this method "enters" with two arguments.
+    /// </summary>
+    public static void LogEnter(this ILogger logger, object? arg1, object? arg2, [CallerMemberName] string? methodName = null)
+    {
+        logger.Args(arg1!, arg2!).LogEnter(methodName);
+    }
+
+    /// <summary>
     /// Saves off the arguments of the method so that it does not need to be pass as a parameter to LogEnter.
     /// </summary>
     /// <returns>Returns a SavedLogArgs object. Do nothing in Release/publish configuration.</returns>
@@ -59,6 +75,14 @@ public static class LogExtensions
         {
             return new LogEnterExitImpl(logger, methodName);
         }
+    }
+
+    /// <summary>
+    /// Logs a debug message with methodName and one argument and when disposed, logs a debug message that this method "exits".
+    /// </summary>
+    public static IDisposable? LogEnterExit(this ILogger logger, object? arg, [CallerMemberName] string? methodName = null)
+    {
+        return logger.Args(arg!).LogEnterExit(methodName);
     }
 
     /// <summary>

@@ -1,4 +1,5 @@
 using System.Diagnostics;
+using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Hosting;
 using Microsoft.Extensions.Logging;
@@ -66,6 +67,7 @@ internal class OperationExecutor
         CancellationTokenSource recognitionCancellationSource = new();
         try
         {
+            WpfOperationsThread.Instance.Start(recognitionCancellationSource.Token);
             Stream inputStream = Console.OpenStandardInput();
             Stream outputStream = Console.OpenStandardOutput();
 
@@ -89,15 +91,15 @@ internal class OperationExecutor
                 catch(Exception e)
                 {
                     _Logger.LogError(e, "Error executing recognition job");
-                    responseStatus = ExecutorResponseStatus.Error;
+                    responseStatus = ExecutorResponseStatus.Failure;
                     report = RecognitionJobStatusReporter.CreateErrorReport(e, null);
                 }
             }
             else
             {
                 _Logger.LogError("Invalid request: {Message}", responseMessage);
-                responseStatus = ExecutorResponseStatus.Error;
-                report = RecognitionJobStatusReporter.CreateErrorReport(ServiceError.InvalidRequestToExecutor, null);
+                responseStatus = ExecutorResponseStatus.Failure;
+                report = RecognitionJobStatusReporter.CreateErrorReport(ServiceError.InvalidExecutorRequest, null);
             }
 
             var response = new ExecutorResponse()

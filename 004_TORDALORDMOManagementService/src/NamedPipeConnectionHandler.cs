@@ -9,7 +9,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using Microsoft.Extensions.Logging;
 using TORDALOR.DMOManagement.Common;
-using TORDALOR.DMOManagement.Common.Logging;
 using TORDALOR.DMOManagement.Operations;
 using TORDALOR.DMOManagement.Service.Protocol;
 

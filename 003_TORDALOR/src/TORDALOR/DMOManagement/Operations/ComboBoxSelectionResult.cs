@@ -1,7 +1,6 @@
 /*
  * Declares an immutable positional record that carries one combo box selection's outcome.
  */
-using TORDALOR.DMOManagement.Operations.Logging;
 using System.Windows;
 using System.Windows.Automation;
 

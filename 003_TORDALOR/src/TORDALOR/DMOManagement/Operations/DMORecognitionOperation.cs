@@ -516,7 +516,7 @@ internal class DMORecognitionOperation
         }
         catch (Exception e)
         {
-            throw ExceptionHelper.CreateAndLogServiceException(_Logger, ServiceError.OpenAudioBlobFailed, inner: e);
+            throw ExceptionHelper.CreateAndLogServiceException(_Logger, ServiceError.OpenAudioBlobFailed, innerException: e);
         }
     }
 

@@ -32,7 +32,7 @@ public class JobQueue
         string statusUrl, 
         CancellationToken stopToken)
     {
-        _Logger.LogEnter().Args(userName, audioFileUrl, resultUrl, statusUrl);
+        _Logger.Args(userName, audioFileUrl, resultUrl, statusUrl).LogEnter();
         var job = new RecognitionJob
         {
             UserName = userName,

@@ -30,6 +30,47 @@ namespace TORDALOR.DMOManagement.Operations
         TimeSpan WaitTimeAfterDropDownOpen) { }
 
     /// <summary>
+    /// Login window settings: the controls to fill in and the microphones to select
+    /// </summary>
+    public record LoginSettings
+    (
+        TimeSpan OpenTimeout,
+        IEnumerable<string> WindowIds,
+        IEnumerable<string> UserNameFieldIds,
+        IEnumerable<string> PasswordFieldIds,
+        IEnumerable<string> MicrophoneSelectorIds,
+        IEnumerable<string> LanguageSelectorIds,
+        IEnumerable<string> SpecialtySelectorIds,
+        TimeSpan CloseTimeout,
+        IEnumerable<string> OkButtonIds,
+        IEnumerable<string> MicrophoneNames,
+        bool EnableClickOnOkWhileClosingWindow
+    ) { }
+
+    /// <summary>
+    /// Main window settings: the record and menu buttons, the options menu and the recording wait times
+    /// </summary>
+    public record MainWindowSettings
+    (
+        TimeSpan OpenTimeout,
+        IEnumerable<string> WindowIds,
+        IEnumerable<string> ToggleRecordButtonIds,
+        IEnumerable<string> ToggleMenuButtonIds,
+        TimeSpan MenuOpenTimeout,
+        IEnumerable<string> OptionsMenuHostWindowIds,
+        IEnumerable<string> OptionsMenuIds,
+        TimeSpan AudioPlaybackWaitTime,
+        TimeSpan MicrophoneTurnOffWaitTime,
+        TimeSpan RecognitionFinishWaitTime
+    ) { }
+
+    /// <summary>
+    /// Dictation box window settings: the window that shows the recognized text
+    /// </summary>
+    public record DictationBoxWindowSettings
+        (TimeSpan OpenTimeout, IEnumerable<string> WindowIds, IEnumerable<string> TextControlIds, IEnumerable<string> TransferTextButtonIds) { }
+
+    /// <summary>
     /// Record used store settings associated with various aspects of recognition automation 
     /// </summary>
     /// <param name="WaitTimeBetweenRetries">
@@ -69,7 +110,7 @@ namespace TORDALOR.DMOManagement.Operations
     /// Record used to hold recognition client executable path
     /// </summary>
     /// <param name="DMOExePath">file path used to start recognition automation</param>
-    public record RecognitionClientSettings(string DMOExePath)
+    public record RecognitionClientSettings(string? DMOExePath)
     {
         /// <summary>
         /// Checks provided dmo exe path is null or whitespace

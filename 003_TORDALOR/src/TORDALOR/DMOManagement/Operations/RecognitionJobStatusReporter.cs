@@ -56,7 +56,7 @@ public static class RecognitionJobStatusReporter
             Status = RecognitionJobStatus.Error,
             Code = ((uint)errorCode).ToString(),
             Message =
-                $"{errorCode}\n{ExceptionHelper.FormatException(exception)}\nBACKTRACE:\n{ExceptionHelper.GetBacktrace?.Invoke()}",
+                $"{errorCode}\n{Common.ExceptionHelper.FormatException(exception)}\nBACKTRACE:\n{Common.ExceptionHelper.GetBacktrace?.Invoke()}",
             FinishDateTime = DateTime.UtcNow,
             DMO = currentDMOInformation,
             DMOManagementService = new DMOManagementServiceInformation { Version = _ServiceVersion }
@@ -72,7 +72,7 @@ public static class RecognitionJobStatusReporter
             Status = RecognitionJobStatus.Error,
             Code = ((uint)errorCode).ToString(),
             Message =
-                $"{errorCode}\n{ServiceException.GetMessageText(errorCode)}\nBACKTRACE:\n{ExceptionHelper.GetBacktrace?.Invoke()}",
+                $"{errorCode}\n{ServiceException.GetMessageText(errorCode)}\nBACKTRACE:\n{Common.ExceptionHelper.GetBacktrace?.Invoke()}",
             FinishDateTime = DateTime.UtcNow,
             DMO = currentDMOInformation,
             DMOManagementService = new DMOManagementServiceInformation { Version = _ServiceVersion }
