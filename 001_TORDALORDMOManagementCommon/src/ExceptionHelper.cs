@@ -1,5 +1,3 @@
-#if DEBUG || RELEASE_WNDIAG
-
 #pragma warning disable CS1591
 
 using System.Text;
@@ -76,4 +74,3 @@ public static class ExceptionHelper
     /// </summary>
     public static Func<string> GetBacktrace { get; set; }
 }
-#endif
