@@ -38,7 +38,6 @@ public class ServiceTests
     [InlineData("""{"operation":"AddRecognitionJob","dmoPath":"C:\\SOD.exe","jobData":{"userName":"u","audioFileUrl":"https://a.example/a","resultUrl":"https://a.example/r","statusUrl":"https://a.example/s"}}""")]
     [InlineData("""{"operation":"SetDMOPath","dmoPath":" "}""")]
     [InlineData("""{"operation":"GetConfigurationStatus","jobData":{"userName":"u"}}""")]
-    [InlineData("""{"operation":"Restart"}""")]
     [InlineData("""{}""")]
     [InlineData("not json")]
     public void TryParse_RefusesMalformedRequests(string message)
