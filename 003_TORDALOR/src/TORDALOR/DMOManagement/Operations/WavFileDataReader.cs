@@ -85,7 +85,7 @@ public sealed class WavFileDataReader : Stream
         var buffer = new byte[(int)Math.Min(count, 81920)];
         while (count > 0)
         {
-            int read = await ReadSourceAsync(buffer, (int)Math.Min(count, buffer.Length), stopToken);
+            int read = await ReadSourceAsync(buffer.AsMemory(0, (int)Math.Min(count, buffer.Length)), 1, stopToken);
             if (read == 0)
             {
                 throw new ServiceException(ServiceError.WavFileDataReaderUnexpectedEndOfStreamWhileSkipping);
@@ -94,11 +94,11 @@ public sealed class WavFileDataReader : Stream
         }
     }
 
-    private async Task<int> ReadSourceAsync(byte[] buffer, int count, CancellationToken stopToken)
+    private async Task<int> ReadSourceAsync(Memory<byte> buffer, int minimumBytes, CancellationToken stopToken)
     {
         try
         {
-            return await _Source.ReadAtLeastAsync(buffer.AsMemory(0, count), count, false, stopToken);
+            return await _Source.ReadAtLeastAsync(buffer, minimumBytes, false, stopToken);
         }
         catch (Exception e) when (e is not OperationCanceledException)
         {
@@ -117,16 +117,7 @@ public sealed class WavFileDataReader : Stream
             return 0;
         }
 
-        int read;
-        try
-        {
-            read = await _Source.ReadAsync(buffer[..count], cancellationToken);
-        }
-        catch (Exception e) when (e is not OperationCanceledException)
-        {
-            throw new ServiceException(ServiceError.WavFileDataReaderReadError, null, e);
-        }
-
+        int read = await ReadSourceAsync(buffer[..count], 1, cancellationToken);
         if (read == 0)
         {
             throw new ServiceException(ServiceError.WavFileDataReaderUnexpectedEndOfStreamWhileReading);
