@@ -80,6 +80,12 @@ internal sealed class VirtualMicrophoneClient : IDisposable
             throw ExceptionHelper.CreateAndLogServiceException(_Logger, ServiceError.VirtualMicrophoneClientGetDeviceInterfaceListSizeFailed, $"{result}");
         }
 
+        // Zero-terminated names followed by one more zero; only that zero when no device is present
+        if (length <= 1)
+        {
+            throw ExceptionHelper.CreateAndLogServiceException(_Logger, ServiceError.VirtualMicrophoneClientDeviceNameNotFound);
+        }
+
         var buffer = new char[length];
         fixed (char* bufferPointer = buffer)
         {
@@ -88,12 +94,6 @@ internal sealed class VirtualMicrophoneClient : IDisposable
         if (result != CONFIGRET.CR_SUCCESS)
         {
             throw ExceptionHelper.CreateAndLogServiceException(_Logger, ServiceError.VirtualMicrophoneClientGetDeviceInterfaceListFailed, $"{result}");
-        }
-
-        // Zero-terminated names followed by one more zero; only that zero when no device is present
-        if (length <= 1)
-        {
-            throw ExceptionHelper.CreateAndLogServiceException(_Logger, ServiceError.VirtualMicrophoneClientDeviceNameNotFound);
         }
 
         string[] names = new string(buffer).TrimEnd('\0').Split('\0');
