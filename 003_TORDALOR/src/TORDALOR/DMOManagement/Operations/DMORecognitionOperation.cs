@@ -1054,7 +1054,7 @@ internal class DMORecognitionOperation
         var closeStartTime = DateTime.Now;
         bool IsOptionsWindowOpen() =>
             updateOptionsState.AutomationWindow is { Current.IsOffscreen: false };
-        while (IsOptionsWindowOpen() && DateTime.Now - closeStartTime < _AutomationSettings.LoginSettings.CloseTimeout)
+        while (IsOptionsWindowOpen() && DateTime.Now - closeStartTime < _AutomationSettings.OptionsWindowSettings.CloseTimeout)
         {
             await Watchdog.SafeWaitAsync(_AutomationSettings.WaitTimeBetweenRetries, stopToken);
         }

@@ -10,7 +10,9 @@ namespace TORDALOR.DMOManagement.Operations;
 public static class Watchdog
 {
     /// <summary>
-    /// Exit code of a process ended by the watchdog, RecognitionJobInExecutor reports it as freeze.
+    /// Exit code of a process ended by the watchdog. RecognitionJobInExecutor reports it as freeze only when the
+    /// executor has sent its response; one that freezes before answering is reported as
+    /// ExecutorFinishedWithoutStatusReport or StdIoNotEnoughData.
     /// </summary>
     public const int FreezeExitCode = 1001;
 
