@@ -21,16 +21,22 @@ public class RingBuffer<T>
 
     public void Add(T item)
     {
-        _Buffer[_CurrentIndex] = item;
-        _CurrentIndex = (_CurrentIndex + 1) % _Buffer.Length;
+        lock (_Buffer)
+        {
+            _Buffer[_CurrentIndex] = item;
+            _CurrentIndex = (_CurrentIndex + 1) % _Buffer.Length;
+        }
     }
 
     public T[] GetItems()
     {
         T[] result = new T[_Buffer.Length];
-        for (int i = 0; i < _Buffer.Length; i++)
+        lock (_Buffer)
         {
-            result[i] = _Buffer[(_CurrentIndex + i) % _Buffer.Length];
+            for (int i = 0; i < _Buffer.Length; i++)
+            {
+                result[i] = _Buffer[(_CurrentIndex + i) % _Buffer.Length];
+            }
         }
         return result;
     }
