@@ -38,7 +38,6 @@ internal class NamedPipeConnectionHandler
                 pipeSecurity.AddAccessRule(new PipeAccessRule(new SecurityIdentifier(WellKnownSidType.BuiltinUsersSid, null),
                                                               PipeAccessRights.ReadData
                                                               | PipeAccessRights.WriteData
-                                                              | PipeAccessRights.CreateNewInstance
                                                               | PipeAccessRights.ReadExtendedAttributes
                                                               | PipeAccessRights.WriteExtendedAttributes
                                                               | PipeAccessRights.ReadAttributes
@@ -46,6 +45,9 @@ internal class NamedPipeConnectionHandler
                                                               | PipeAccessRights.ReadPermissions,
                                                               AccessControlType.Allow));
                 pipeSecurity.AddAccessRule(new PipeAccessRule(new SecurityIdentifier(WellKnownSidType.LocalSystemSid, null), PipeAccessRights.FullControl, AccessControlType.Allow));
+                // Only the account the service runs under creates further instances of the pipe; users connect to them
+                using var serviceIdentity = WindowsIdentity.GetCurrent();
+                pipeSecurity.AddAccessRule(new PipeAccessRule(serviceIdentity.User!, PipeAccessRights.FullControl, AccessControlType.Allow));
 
                 var pipeServerStream = NamedPipeServerStreamAcl.Create(PipeName,
                                                                        PipeDirection.InOut,

@@ -49,7 +49,7 @@ internal static class ServiceMain
 
             builder.RegisterProxyOptions();
 
-            var host = builder.Build();
+            using var host = builder.Build();
 
             LogHelper.Initialize(host.Services.GetRequiredService<ILoggerFactory>());
 
@@ -90,7 +90,9 @@ internal static class ServiceMain
                 EventLog.WriteEntry("Zentevik SpeechLive DMO Management Service", exception.ToString(), EventLogEntryType.Error);
             }
         }
-
-        LoggerConfiguration.Close();
+        finally
+        {
+            LoggerConfiguration.Close();
+        }
     }
 }

@@ -53,6 +53,7 @@ internal class WindowsService : BackgroundService
         {
             _Logger.LogError(exception, "Error in Windows service");
             EventLog.WriteEntry("Zentevik SpeechLive DMO Management Service", exception.ToString(), EventLogEntryType.Error);
+            throw;
         }
     }
 
