@@ -159,7 +159,7 @@ namespace TORDALOR.DMOManagement.Operations
             var element =
                 conditionList
                     .Select(condition => window.GetOriginalElement(true).FindFirst(TreeScope.Element | TreeScope.Children | TreeScope.Descendants, condition))
-                    .SingleOrDefault(element => element != null);
+                    .FirstOrDefault(element => element != null);
 
             if (element is null)
             {
@@ -339,7 +339,7 @@ namespace TORDALOR.DMOManagement.Operations
                             } &&
                             (controlType is null || element.ControlTypeName == controlType.ProgrammaticName)
                         )
-                        .SingleOrDefault();
+                        .FirstOrDefault();
 
             if (element is not null)
             {

@@ -213,6 +213,7 @@ internal class DMORecognitionOperation
         {
             _Logger.LogError("DMO process did not exit in time ({OpenTimeout}, killing the process", _AutomationSettings.DMOProcessSettings.StopKillTimeout);
             processToClose.Kill(true);
+            processWaitToken = stopToken;
         }
 
         _Logger.LogInformation("DMO process is closed");
@@ -1052,8 +1053,17 @@ internal class DMORecognitionOperation
         //Wait for the options window to close
         _Logger.LogInformation("Waiting for the options window to close");
         var closeStartTime = DateTime.Now;
-        bool IsOptionsWindowOpen() =>
-            updateOptionsState.AutomationWindow is { Current.IsOffscreen: false };
+        bool IsOptionsWindowOpen()
+        {
+            try
+            {
+                return updateOptionsState.AutomationWindow is { Current.IsOffscreen: false };
+            }
+            catch (ElementNotAvailableException)
+            {
+                return false;
+            }
+        }
         while (IsOptionsWindowOpen() && DateTime.Now - closeStartTime < _AutomationSettings.OptionsWindowSettings.CloseTimeout)
         {
             await Watchdog.SafeWaitAsync(_AutomationSettings.WaitTimeBetweenRetries, stopToken);

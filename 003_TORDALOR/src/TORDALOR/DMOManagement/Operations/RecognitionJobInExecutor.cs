@@ -83,13 +83,13 @@ public class RecognitionJobInExecutor
             jobStatusReport = executorResponse.JobStatusReport;
             success = jobStatusReport.Status == RecognitionJobStatus.Success;
         }
-        catch (OperationCanceledException ocex) when (ocex.CancellationToken == combinedCancellationToken)
+        catch (OperationCanceledException ocex) when (ocex.CancellationToken == combinedCancellationToken && !stopToken.IsCancellationRequested)
         {
             _Logger.LogError("Executor process stopped unexpectedly");
             jobStatusReport =
                 RecognitionJobStatusReporter.CreateErrorReport(ServiceError.ExecutorFinishedWithoutStatusReport);
         }
-        catch (OperationCanceledException ocex) when (ocex.CancellationToken == stopToken)
+        catch (OperationCanceledException) when (stopToken.IsCancellationRequested)
         {
             _Logger.LogInformation("Recognition job was canceled: {@Job}", this);
         }
@@ -117,6 +117,8 @@ public class RecognitionJobInExecutor
             {
                 _Logger.LogError(exception, "Failed to kill executor process.");
             }
+
+            executorProcess?.Dispose();
         }
 
         return success;

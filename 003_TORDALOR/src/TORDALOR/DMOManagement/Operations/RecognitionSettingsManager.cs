@@ -347,9 +347,9 @@ public static class RecognitionSettingsManager
     {
         _Logger.LogEnter(automationSettingsDownloadUri);
 
-        var httpClient = new HttpClient();
+        using var httpClient = new HttpClient();
 
-        HttpResponseMessage response = await httpClient.GetAsync(automationSettingsDownloadUri, stoppingToken);
+        using HttpResponseMessage response = await httpClient.GetAsync(automationSettingsDownloadUri, stoppingToken);
         if (response.StatusCode==System.Net.HttpStatusCode.NotFound)
         {
             return null;

@@ -137,6 +137,7 @@ namespace TORDALOR.DMOManagement.Operations
                     catch (StableAutomationElementChangedException)
                     {
                         _Logger.LogWarning("Skipping changed window: {@Window}", new { context.Window });
+                        context.IsStable = false;
                         continue;
                     }
 
@@ -189,6 +190,8 @@ namespace TORDALOR.DMOManagement.Operations
 
             if (HasTimeout)
             {
+                stopToken.ThrowIfCancellationRequested();
+
                 _Logger.LogInformation("OpenTimeout reached: {@WindowInfo}", new { ProcessId, WindowIds = WindowIds, watchedWindowContexts });
 
                 throw ExceptionHelper.CreateAndLogServiceException(_Logger,

@@ -122,7 +122,15 @@ namespace TORDALOR.DMOManagement.Operations
 
         public bool GetCurrentIsOffscreenWithoutChangedCheck()
         {
-            return _OriginalElement.Current.IsOffscreen;
+            try
+            {
+                return _OriginalElement.Current.IsOffscreen;
+            }
+            catch (ElementNotAvailableException)
+            {
+                // The element is gone, e.g. its window has closed
+                return true;
+            }
         }
     }
 }

@@ -18,6 +18,8 @@ namespace TORDALOR.DMOManagement.Operations
 
         public static ProxyOptions? ProxyOptions { private get; set; }
 
+        private static HttpClient? _ProxyHttpClient;
+
         public StorageRef(bool useFilePaths, string path)
         {
             _Logger.Args(useFilePaths, path).LogEnter();
@@ -88,17 +90,16 @@ namespace TORDALOR.DMOManagement.Operations
             {
                 _Logger.LogInformation("Using system web proxy");
 
-                var systemWebProxy = WebRequest.GetSystemWebProxy();
-
-                var handler = new HttpClientHandler
+                // One client for every blob reference, so that connections are reused and not left open per call
+                _ProxyHttpClient ??= new HttpClient(new HttpClientHandler
                 {
-                    Proxy = systemWebProxy,
+                    Proxy = WebRequest.GetSystemWebProxy(),
                     UseProxy = true
-                };
+                });
 
                 options = new BlobClientOptions()
                 {
-                    Transport = new HttpClientTransport(new HttpClient(handler))
+                    Transport = new HttpClientTransport(_ProxyHttpClient)
                 };
             }
 
