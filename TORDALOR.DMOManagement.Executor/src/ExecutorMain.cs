@@ -46,7 +46,7 @@ internal static class ExecutorMain
             logger?.LogError(e, "Error in executor program main");
             if (logger == null)
             {
-                EventLog.WriteEntry("Zentevik SpeechLive DMO Management Service", e.ToString(), EventLogEntryType.Error);
+                EventLog.WriteEntry(Globals.ServiceName, e.ToString(), EventLogEntryType.Error);
             }
         }
 

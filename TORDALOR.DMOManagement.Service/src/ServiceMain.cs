@@ -34,7 +34,7 @@ internal static class ServiceMain
 
             builder.Services.AddWindowsService(options =>
                                                {
-                                                   options.ServiceName = "Zentevik SpeechLive DMO Management Service";
+                                                   options.ServiceName = Globals.ServiceName;
                                                });
 
             builder.Services.AddHostedService<WindowsService>();
@@ -87,7 +87,7 @@ internal static class ServiceMain
             }
             else
             {
-                EventLog.WriteEntry("Zentevik SpeechLive DMO Management Service", exception.ToString(), EventLogEntryType.Error);
+                EventLog.WriteEntry(Globals.ServiceName, exception.ToString(), EventLogEntryType.Error);
             }
         }
         finally

@@ -52,7 +52,7 @@ internal class WindowsService : BackgroundService
         catch (Exception exception)
         {
             _Logger.LogError(exception, "Error in Windows service");
-            EventLog.WriteEntry("Zentevik SpeechLive DMO Management Service", exception.ToString(), EventLogEntryType.Error);
+            EventLog.WriteEntry(Globals.ServiceName, exception.ToString(), EventLogEntryType.Error);
             throw;
         }
     }

@@ -71,7 +71,7 @@ public class RecognitionJobInExecutor
 
             await executorProcess.WaitForExitAsync(stopToken);
             _Logger.LogInformation("Executor process finished with exit code {ExitCode}.", executorProcess.ExitCode);
-            if (executorProcess.ExitCode == 1001 /* 1001 = watchdog killed the process */)
+            if (executorProcess.ExitCode == Watchdog.FreezeExitCode)
             {
                 _Logger.LogError("Executor process was stopped by watchdog, freeze detected.");
                 jobStatusReport =
