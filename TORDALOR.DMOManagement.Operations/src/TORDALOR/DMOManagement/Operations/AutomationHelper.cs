@@ -174,9 +174,9 @@ namespace TORDALOR.DMOManagement.Operations
         {
             _Logger.LogEnter(_Logger.Args(control.AutomationId, text));
 
-            if (control.GetOriginalElement(true).TryGetCurrentPattern(ValuePattern.Pattern, out var _valuePattern))
+            if (control.GetOriginalElement(true).TryGetCurrentPattern(ValuePattern.Pattern, out var valuePattern))
             {
-                ((ValuePattern)_valuePattern).SetValue(text);
+                ((ValuePattern)valuePattern).SetValue(text);
             }
             else
             {
@@ -188,9 +188,9 @@ namespace TORDALOR.DMOManagement.Operations
         {
             _Logger.LogEnter(_Logger.Args(buttonElement.AutomationId));
 
-            if (buttonElement.GetOriginalElement(true).TryGetCurrentPattern(InvokePattern.Pattern, out var _invokePattern))
+            if (buttonElement.GetOriginalElement(true).TryGetCurrentPattern(InvokePattern.Pattern, out var invokePattern))
             {
-                ((InvokePattern)_invokePattern).Invoke();
+                ((InvokePattern)invokePattern).Invoke();
             }
             else
             {
@@ -207,9 +207,9 @@ namespace TORDALOR.DMOManagement.Operations
         {
             _Logger.LogEnter(_Logger.Args(element.Name));
 
-            if (element.GetOriginalElement(false).TryGetCurrentPattern(SelectionItemPattern.Pattern, out var _selectionPattern))
+            if (element.GetOriginalElement(false).TryGetCurrentPattern(SelectionItemPattern.Pattern, out var selectionPattern))
             {
-                ((SelectionItemPattern)_selectionPattern).Select();
+                ((SelectionItemPattern)selectionPattern).Select();
             }
             else
             {
@@ -223,7 +223,7 @@ namespace TORDALOR.DMOManagement.Operations
 
         public static unsafe void DumpFullAutomationInfo(int? processIdFilter = null)
         {
-            LogExtensions.LogEnter(_Logger);
+            _Logger.LogEnter();
 
             // Signal watchdog before attempting to enumerate windows
             Watchdog.SignalActivity("DumpFullAutomationInfo");
@@ -274,9 +274,9 @@ namespace TORDALOR.DMOManagement.Operations
 
                     _Logger.LogInformation("Window: {@WindowInfo}", new { HWnd = hWndPtr.ToInt64(), ProcessId = windowProcessId, Elements = elementList });
                 }
-                catch (Exception ex1)
+                catch (Exception ex)
                 {
-                    _Logger.LogError(ex1, "Error in DumpFullAutomationInfo while processing the list of windows");
+                    _Logger.LogError(ex, "Error in DumpFullAutomationInfo while processing the list of windows");
                 }
             }
         }
@@ -285,18 +285,16 @@ namespace TORDALOR.DMOManagement.Operations
         {
             _Logger.LogEnter(_Logger.Args(element.AutomationId));
 
-            if (element.GetOriginalElement(true).TryGetCurrentPattern(ValuePattern.Pattern, out var _valuePattern))
+            if (element.GetOriginalElement(true).TryGetCurrentPattern(ValuePattern.Pattern, out var valuePattern))
             {
                 _Logger.LogInformation("get text from ValuePattern");
-                var _resultValuePattern = (ValuePattern)_valuePattern;
-                var _resultInfo = _resultValuePattern.Current;
-                return _resultInfo.Value;
+                return ((ValuePattern)valuePattern).Current.Value;
             }
 
-            if (element.GetOriginalElement(true).TryGetCurrentPattern(TextPattern.Pattern, out var _textPattern))
+            if (element.GetOriginalElement(true).TryGetCurrentPattern(TextPattern.Pattern, out var textPattern))
             {
                 _Logger.LogInformation("get text from TextPattern");
-                return ((TextPattern)_textPattern).DocumentRange.GetText(-1);
+                return ((TextPattern)textPattern).DocumentRange.GetText(-1);
             }
 
             _Logger.LogInformation("get text from Name");
@@ -369,9 +367,9 @@ namespace TORDALOR.DMOManagement.Operations
         public static bool? IsSelected(this StableAutomationElement element)
         {
             _Logger.LogEnter(_Logger.Args(element.AutomationId));
-            if (element.GetOriginalElement(true).TryGetCurrentPattern(SelectionItemPattern.Pattern, out object _selectionPattern))
+            if (element.GetOriginalElement(true).TryGetCurrentPattern(SelectionItemPattern.Pattern, out object selectionPattern))
             {
-                return ((SelectionItemPattern)_selectionPattern).Current.IsSelected;
+                return ((SelectionItemPattern)selectionPattern).Current.IsSelected;
             }
 
             return null;

@@ -36,7 +36,7 @@ namespace TORDALOR.DMOManagement.Operations
             return comboBoxElement
                 .GetOriginalElement(true)
                 .FindAll(TreeScope.Children, new PropertyCondition(AutomationElement.ControlTypeProperty, ControlType.ListItem))
-                .Cast<AutomationElement>()  // Note: without this cast, .Select throws an eception: "Cannot find a Cast method because the following assemblies could not be loaded: UIAutomationClient."
+                .Cast<AutomationElement>()  // Note: without this cast, .Select throws an exception: "Cannot find a Cast method because the following assemblies could not be loaded: UIAutomationClient."
                 .Select(e => new StableAutomationElement(e))
                 .ToArray();
         }
@@ -54,7 +54,7 @@ namespace TORDALOR.DMOManagement.Operations
                 comboBoxElement
                     .GetOriginalElement(true)
                     .FindAll(TreeScope.Children, selectedItemCondition)
-                    .Cast<AutomationElement>()  // Note: without this cast, .Select throws an eception: "Cannot find a Cast method because the following assemblies could not be loaded: UIAutomationClient."
+                    .Cast<AutomationElement>()  // Note: without this cast, .Select throws an exception: "Cannot find a Cast method because the following assemblies could not be loaded: UIAutomationClient."
                     .Select(e => new StableAutomationElement(e))
                     .ToArray()
                     .FirstOrDefault();

@@ -31,7 +31,7 @@ internal class ComboBoxAutomationV1SequentialSteps : ComboBoxAutomationBase, ICo
 
     if (items.Length == 0)
     {
-      _Logger.LogError($"ComboBox '{{Id}}' has no items.", comboBoxElement.AutomationId);
+      _Logger.LogError("ComboBox '{Id}' has no items.", comboBoxElement.AutomationId);
       return Task.FromResult(new ComboBoxSelectionResult(false, null, null, []));
     }
 

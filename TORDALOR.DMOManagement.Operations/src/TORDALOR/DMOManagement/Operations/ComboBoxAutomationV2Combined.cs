@@ -39,7 +39,7 @@ internal class ComboBoxAutomationV2Combined : ComboBoxAutomationBase, IComboBoxA
 
     if (items.Length == 0)
     {
-      _Logger.LogError($"ComboBox '{{Id}}' has no items.", comboBoxElement.AutomationId);
+      _Logger.LogError("ComboBox '{Id}' has no items.", comboBoxElement.AutomationId);
       expandPattern.Collapse();
       return new ComboBoxSelectionResult(false, null, null, []);
     }

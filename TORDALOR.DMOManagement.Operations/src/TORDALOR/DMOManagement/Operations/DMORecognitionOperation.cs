@@ -211,7 +211,7 @@ internal class DMORecognitionOperation
         }
         catch (OperationCanceledException e) when (e.CancellationToken == processWaitToken)
         {
-            _Logger.LogError("DMO process did not exit in time ({OpenTimeout}, killing the process", _AutomationSettings.DMOProcessSettings.StopKillTimeout);
+            _Logger.LogError("DMO process did not exit in time ({StopKillTimeout}), killing the process", _AutomationSettings.DMOProcessSettings.StopKillTimeout);
             processToClose.Kill(true);
             processWaitToken = stopToken;
         }
@@ -545,7 +545,7 @@ internal class DMORecognitionOperation
         var result = await GetRecognizedTextAsync(stopToken);
         _Logger.LogInformation("Recognized text: {@RecognitionResult}", new { result, targetUri });
 
-        //Save recognition to target bob
+        //Save recognition to target blob
         await targetUri.WriteAllText(result, _AutomationSettings.RecognitionOperationSettings.OverwriteBlob, stopToken);
     }
 

@@ -28,8 +28,7 @@ internal class Encryption
         aes.Key = _Key;
         aes.IV = encryptedStringStorage.Salt;
         byte[] clearTextBytes = aes.DecryptCbc(encryptedStringStorage.EncryptedBytes, encryptedStringStorage.Salt, PaddingMode.PKCS7);
-        var result = _Encoding.GetString(clearTextBytes);
-        return result;
+        return _Encoding.GetString(clearTextBytes);
     }
 
     private static readonly Encoding _DefaultEncoding = new UTF8Encoding(false);

@@ -119,9 +119,9 @@ public class JobQueue
                         _Logger.LogInformation("Job execution finished: {@Job}", new { runner, result });
                         if (result)
                         {
-                            await using var c = new DMOManagementContext();
-                            c.RecognitionJobs.Remove(job);
-                            await c.SaveChangesAsync(stopToken);
+                            await using var context = new DMOManagementContext();
+                            context.RecognitionJobs.Remove(job);
+                            await context.SaveChangesAsync(stopToken);
                         }
                     }
                     catch (OperationCanceledException)

@@ -71,10 +71,10 @@ namespace TORDALOR.DMOManagement.Operations
         (TimeSpan OpenTimeout, IEnumerable<string> WindowIds, IEnumerable<string> TextControlIds, IEnumerable<string> TransferTextButtonIds) { }
 
     /// <summary>
-    /// Record used store settings associated with various aspects of recognition automation 
+    /// Record used to store settings associated with various aspects of recognition automation 
     /// </summary>
     /// <param name="WaitTimeBetweenRetries">
-    /// Time to wait between retries when perfomring operations like starting DMO etc
+    /// Time to wait between retries when performing operations like starting DMO etc
     /// </param>
     /// <param name="LoginSettings">Login credentials related settings</param>
     /// <param name="MainWindowSettings">Main window settings</param>
@@ -86,7 +86,7 @@ namespace TORDALOR.DMOManagement.Operations
     /// Time to wait between jobs when performing main loop operations like starting and stopping  recognition automation
     /// </param>
     /// <param name="DMOSetupRegistrySettings">
-    /// Enry to be made in registry as part of recognition client configuration
+    /// Entry to be made in registry as part of recognition client configuration
     /// </param>
     public record RecognitionAutomationSettings
         (

@@ -15,7 +15,7 @@ public static class ProcessHelper
     {
         try
         {
-            _Logger.Args(new object[] { path, arguments }).LogEnter();
+            _Logger.Args(path, arguments).LogEnter();
             
             var startInfo = new ProcessStartInfo
             {

@@ -369,8 +369,7 @@ public static class RecognitionSettingsManager
                 : Assembly.GetExecutingAssembly().GetManifestResourceStream(
                       "TORDALOR.DMOManagement.Operations.Resources.SOD.DMOManagementService.config")!;
             using var reader = new StreamReader(stream);
-            string content = reader.ReadToEnd();
-            return content;
+            return reader.ReadToEnd();
         }
         finally
         {

@@ -192,7 +192,7 @@ namespace TORDALOR.DMOManagement.Operations
             {
                 stopToken.ThrowIfCancellationRequested();
 
-                _Logger.LogInformation("OpenTimeout reached: {@WindowInfo}", new { ProcessId, WindowIds = WindowIds, watchedWindowContexts });
+                _Logger.LogInformation("OpenTimeout reached: {@WindowInfo}", new { ProcessId, WindowIds, watchedWindowContexts });
 
                 throw ExceptionHelper.CreateAndLogServiceException(_Logger,
                     NotFoundInTimeError,

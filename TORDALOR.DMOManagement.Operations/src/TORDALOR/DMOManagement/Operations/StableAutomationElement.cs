@@ -52,9 +52,9 @@ namespace TORDALOR.DMOManagement.Operations
             return _OriginalElement;
         }
 
-        public StableAutomationElement(AutomationElement getOriginalElement)
+        public StableAutomationElement(AutomationElement originalElement)
         {
-            _OriginalElement = getOriginalElement;
+            _OriginalElement = originalElement;
 
             // Store the properties of the original element to detect changes later
 
